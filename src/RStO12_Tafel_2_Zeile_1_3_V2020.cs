@@ -47,12 +47,6 @@ namespace Subassembly
                     if (dllFileModifiedTime <  tempFileModifiedTime)
                         needCompile = true;
                 }
-                else
-                {
-                    // An existing DLL is kept when no template is found, but it is never loaded on
-                    // this path, so every method reference and the proxy instance stay null.
-                    return;
-                }
             }
 
             if (needCompile)
