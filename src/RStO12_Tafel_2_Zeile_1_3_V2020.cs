@@ -96,6 +96,10 @@ namespace Subassembly
             {
                 // For debug
                 Debug.Assert(false);
+
+                // The failure is passed on, like a compile failure, so callers see its cause on first
+                // use of the class instead of a null reference later.
+                throw;
             }
         }
 
