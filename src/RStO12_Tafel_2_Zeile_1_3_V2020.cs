@@ -27,10 +27,10 @@ namespace Subassembly
 
             // The DLL sits beside this assembly, while the template sits beside the host
             // executable; the two folders can differ.
-            string exeFolder = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
-            string DLLFilePath = Path.Combine(exeFolder, "d31fd117d7df400b8dfbbbd577b4198a_Proxy.dll");
-            string exeFolder2 = Path.GetDirectoryName(Application.ExecutablePath);
-            string templateFilePath = Path.Combine(exeFolder2, "ProxyDllTemplate.tpl");
+            string assemblyFolder = Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location);
+            string DLLFilePath = Path.Combine(assemblyFolder, "d31fd117d7df400b8dfbbbd577b4198a_Proxy.dll");
+            string exeFolder = Path.GetDirectoryName(Application.ExecutablePath);
+            string templateFilePath = Path.Combine(exeFolder, "ProxyDllTemplate.tpl");
 
             bool needCompile = false;
             if (!File.Exists(DLLFilePath))
