@@ -58,11 +58,7 @@ namespace Subassembly
                 sourceCodes = sourceCodes.Replace("%XamlFileName_Proxy%", "d31fd117d7df400b8dfbbbd577b4198a");
                 sourceCodes = sourceCodes.Replace("%Version_Proxy%", "13.0.613.0");
 
-                string ref1 = "System.Windows.Forms.dll";
-              string ref2 = "Microsoft.CSharp.dll";
-              string ref3 = "System.dll";
-
-                string[] assembliesReferenced = new string[] { ref1, ref2, ref3 };
+                string[] assembliesReferenced = new string[] { "System.Windows.Forms.dll", "Microsoft.CSharp.dll", "System.dll" };
 
                 // The old DLL is removed first so the compiler writes a fresh file in its place.
                 if (File.Exists(DLLFilePath))
